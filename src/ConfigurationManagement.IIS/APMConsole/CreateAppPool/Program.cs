@@ -19,7 +19,7 @@ namespace CreateAppPool
                 string[] parts = options.recyclingregularinterval.Split(':');
                 if (parts.Length > 1)
                 {
-                    recyclingregularinterval = new TimeSpan(int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(parts[2]));
+                    recyclingregularinterval = new TimeSpan(int.Parse(parts[0]), int.Parse(parts[1]), parts.Length > 2 ? int.Parse(parts[2]) : 0);
                 }
                 else
                 {
