@@ -9,9 +9,9 @@ namespace CreateAppPool
     {
         static void doCore(Options options)
         {
-            int mins = Convert.ToInt16(options.idletimeout) / 60;
-            int secs = Convert.ToInt16(options.idletimeout) % 60;
-            TimeSpan idleTimeoutTimeSpan = new TimeSpan(mins, secs, 0);
+            int hours = Convert.ToInt16(options.idletimeout) / 60;
+            int minutes = Convert.ToInt16(options.idletimeout) % 60;
+            TimeSpan idleTimeoutTimeSpan = new TimeSpan(hours, minutes, 0);
             String recyclingspecifictimes = options.recyclingspecifictimes;
             TimeSpan recyclingregularinterval;
             if (options.recyclingregularinterval != "")
