@@ -12,7 +12,6 @@ namespace CreateAppPool
             int hours = Convert.ToInt16(options.idletimeout) / 60;
             int minutes = Convert.ToInt16(options.idletimeout) % 60;
             TimeSpan idleTimeoutTimeSpan = new TimeSpan(hours, minutes, 0);
-            String recyclingspecifictimes = options.recyclingspecifictimes;
             TimeSpan recyclingregularinterval;
             if (options.recyclingregularinterval != "")
             {
@@ -32,7 +31,7 @@ namespace CreateAppPool
                 recyclingregularinterval = TimeSpan.MaxValue;
             }
             MWAMethods.CreateAppPool(options.host, options.name, options.managedruntimeversion, options.managedpipelinemode,
-                options.autostart, options.identitytype, options.processmodelusername, options.processmodelpassword, options.hostusername, options.hostpassword, Convert.ToBoolean(options.replaceExisting),  idleTimeoutTimeSpan, recyclingspecifictimes, recyclingregularinterval);
+                options.autostart, options.identitytype, options.processmodelusername, options.processmodelpassword, options.hostusername, options.hostpassword, Convert.ToBoolean(options.replaceExisting),  idleTimeoutTimeSpan, options.recyclingspecifictimes, recyclingregularinterval);
         }
 
         static void Main(string[] args)
